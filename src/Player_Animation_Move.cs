@@ -13,16 +13,11 @@ public class Player_Animation_Move : MonoBehaviour
     [SerializeField] 
     public GameObject _player_initial_pos;
 
-    private float move_speed;
+    private float move_speed => game_manager._player_move_speed;
     private float scale = 0.3f;
     BoxCollider2D boxCollider;
     private Vector3 moveDelta;
     private RaycastHit2D hit;
-
-    private void Awake()
-    {
-        move_speed = game_manager._player_move_speed;
-    }
 
     void Start()
     {

@@ -15,13 +15,12 @@ public class Player_Animation_Shoot : MonoBehaviour
     private float _bullet_speed;
 
     private float last_shot_time = 0;
-    private float attack_cooldown_sec;
+    // With _player_atk_speed at 4, the cooldown is 0.25 s; zero disables firing.
+    private float attack_cooldown_sec => 1f / game_manager._player_atk_speed;
 
     private void Awake()
     {
         _bullet_speed = game_manager._bullet_move_speed;
-        // With _player_atk_speed at 4, the cooldown is 0.25 s; zero disables firing.
-        attack_cooldown_sec = 1f / game_manager._player_atk_speed;
     }
 
     private void Update()

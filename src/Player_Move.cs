@@ -7,17 +7,11 @@ public class Player_Move : MonoBehaviour
     [SerializeField]
     public GameObject _player_initial_pos;
 
-    private float move_speed;
+    private float move_speed => game_manager._player_move_speed;
     private float scale = 0.3f;
     BoxCollider2D boxCollider;
     private Vector3 moveDelta;
     private RaycastHit2D hit;
-
-    private void Awake()
-    {
-        // The speed is copied once, so later changes to _player_move_speed do not apply.
-        move_speed = game_manager._player_move_speed;
-    }
 
     void Start()
     {
