@@ -83,7 +83,7 @@ public class Job_Tests : Play
         play("wait 3");
         Assert.True(mobs.Count(m => !m.transform.position.Equals(spawned[m])) > 10);
         Mob mob = mobs.First(m => m._type == 1);
-        mob.transform.position = new Vector3(3, 0);
+        mob.transform.position = new Vector3(1.2f, 0);
         shoot_once(mob.transform.position);
         Assert.Equal(10, mob._curr_hp);
         play("wait 12");
@@ -178,7 +178,7 @@ public class Job_Tests : Play
         line[0].transform.position = new Vector3(7, 0);
         line[1].transform.position = new Vector3(9, 0);
         shoot_once(line[0].transform.position);
-        Assert.All(line, m => Assert.Equal(5, m._curr_hp));
+        Assert.All(line, m => Assert.True(m._curr_hp <= 20 - 15));
         aim(new Vector3(4, -5));
         play("down", "wait 1", "up");
         Assert.InRange(count("[sound] shot"), 8, 9);

@@ -1,0 +1,124 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rules and branches that the jobs rest on.
+/// </summary>
+public class Rule_Tests : Play
+{
+    [Fact]
+    public void out_of_ammo_fires_only_what_is_left_and_loses_once_the_last_bullet_is_gone()
+    {
+        enter_level();
+        game._bullets_count = 2;
+        aim(new Vector3(0, -5));
+        play("down", "wait 1", "up");
+        Assert.Equal(2, count("[sound] shot"));
+        Assert.Equal("Level", scenes._curr_scene_name);
+        play("wait 1");
+        Assert.Equal("End_Lose", scenes._curr_scene_name);
+        Assert.Equal((0, -1), (game._total_score, scenes._last_level_conquered));
+    }
+
+    [Fact]
+    public void the_target_is_cumulative_so_clearing_a_level_below_it_loses()
+    {
+        scenes.switch_scene_to_Level(2);
+        clear_level();
+        Assert.Equal("End_Lose", scenes._curr_scene_name);
+        Assert.Equal(0, game._total_score);
+    }
+
+    [Fact]
+    public void the_last_level_has_one_boss_and_winning_it_wins_the_run()
+    {
+        game._total_score = 8500;
+        scenes._last_level_conquered = 4;
+        scenes.switch_scene_to_Level(5);
+        Assert.Equal(new[] { 6, 3, 2 }, Enumerable.Range(0, 3).Select(t => mobs.Count(m => m._type == t)));
+        Assert.Single(mobs, m => m.gameObject.name == "Boss(Clone)");
+        Assert.All(mobs.GroupBy(m => m._type), type => Assert.Single(type.Where(m => m.gameObject.name != "Boss(Clone)").Select(m => m._lv).Distinct()));
+        Assert.All(mobs, m => Assert.InRange(m._lv, 3, 5));
+        clear_level();
+        Assert.Equal(5, scenes._last_level_conquered);
+        Assert.Equal("End_Win", scenes._curr_scene_name);
+    }
+
+    [Fact]
+    public void a_dead_mob_drops_the_item_its_rates_pick()
+    {
+        enter_level();
+        mobs[0]._drop_rates = new[] { 0, 0, 1f, 0, 0, 0, 0, 0 };
+        mobs[0]._curr_hp = 0;
+        play("wait 0.1");
+        Assert.Equal("Light_Boots(Clone)", game._alive_items.Keys.Single().name);
+    }
+
+    [Fact]
+    public void a_new_level_clears_what_the_last_one_left()
+    {
+        enter_level();
+        play("keys 1 0", "wait 0.5", "keys 0 0");
+        clear_level();
+        Assert.Equal("Level", scenes._curr_scene_name);
+        Assert.Equal(Vector3.zero, player.position);
+        Assert.Null(Object.FindFirstObjectByType<Item>());
+        Assert.Equal(new[] { 0, 0, 0 }, game._kills);
+    }
+
+    [Fact]
+    public void walls_stop_the_player_on_one_axis_and_the_camera_holds_at_the_edge()
+    {
+        enter_level();
+        play("keys 0 1", "wait 5");
+        Assert.InRange(player.position.y, 8.9f, 9f);
+        Assert.InRange(Camera.main.transform.position.y, 3f, 5.1f);
+        float y = player.position.y;
+        play("keys 1 1", "wait 1");
+        Assert.Equal(y, player.position.y);
+        Assert.InRange(player.position.x, 2.4f, 2.6f);
+    }
+
+    [Fact]
+    public void walls_keep_wandering_mobs_in_the_field()
+    {
+        enter_level();
+        play("wait 20");
+        Assert.All(mobs, m => Assert.True(System.Math.Abs(m.transform.position.x) <= 12.5f && System.Math.Abs(m.transform.position.y) <= 9.5f));
+    }
+
+    [Fact]
+    public void equipping_stops_at_five_slots()
+    {
+        GameObject[] items = Enumerable.Range(0, 6).Select(i => item("Sharp_Rounds")).ToArray();
+        game._player_backpack.AddRange(items);
+        foreach (GameObject i in items) backpack.equip_item(i);
+        Assert.Equal(items.Take(5), game._player_equipment);
+        Assert.Equal(new[] { items[5] }, game._player_backpack);
+        Assert.Contains("Equipment slots are full", output.ToString());
+    }
+
+    [Fact]
+    public void an_item_under_its_minimum_bullets_adds_no_stats()
+    {
+        equip("Heavy_Drum");
+        enter_level();
+        Assert.Equal(10, game._player_atk);
+        equip("Ammo_Belt");
+        scenes.switch_scene_to_Level(0);
+        Assert.Equal(10 + 6, game._player_atk);
+    }
+
+    [Fact]
+    public void kill_and_score_bonuses_build_on_the_banked_totals()
+    {
+        enter_level();
+        equip("Hunter_Trophy", "Lucky_Coin");
+        clear_level();
+        click<Backpack_Start_Btn>();
+        Assert.Equal(new[] { 13, 6, 3 }, game._total_kills);
+        Assert.Equal(5 + 0.1f * 13, game._player_atk_speed, 3);
+        Assert.Equal(1280 + 100, game._total_score);
+    }
+}
