@@ -152,13 +152,14 @@ public static class Game_Scene
         text("Title", start, "Start");
         button<Backpack_Start_Btn>("Start_Btn", start, 0, -1, "scene_manager", scenes);
         box("Link", start, 0, -3, 2.5f, 1).AddComponent<Open_Hyperlink>()._link = "https://example.com/";
-        start.AddComponent<Rotate_Object>()._rotating_objects = Enumerable.Range(0, 3).Select(i =>
+        Rotate_Object rotate = start.AddComponent<Rotate_Object>();
+        rotate.speed = 45;
+        rotate._rotating_objects = Enumerable.Range(0, 3).Select(i =>
         {
             GameObject cube = make("Cube_" + i, start, -4 + 4 * i, 2.5f);
             cube.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 1.5f);
             return cube;
         }).ToList();
-        start.GetComponent<Rotate_Object>().speed = 45;
         start.AddComponent<Object_Clicker>();
 
         GameObject player_pos = make("Player_Initial_Pos", level, 0, 0);

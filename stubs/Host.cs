@@ -126,9 +126,9 @@ public static class Host
     public static void run_line(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        float[] n = words.Skip(1).Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray();
-        int wanted = words.FirstOrDefault() switch { "keys" or "mouse" => 2, "wait" => 1, "down" or "up" or "look" => 0, _ => -1 };
         if (words.Length == 0) return;
+        float[] n = words.Skip(1).Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray();
+        int wanted = words[0] switch { "keys" or "mouse" => 2, "wait" => 1, "down" or "up" or "look" => 0, _ => -1 };
         if (wanted != n.Length || n.Any(float.IsNaN))
         {
             Console.WriteLine("Not a command: " + line.Trim());

@@ -386,9 +386,10 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = default;
+            Vector3 d = Vector3.Normalize(ray.direction);
             foreach (BoxCollider box in Host.live<BoxCollider>())
             {
-                Vector3 gap = box.transform.position - ray.origin, s = box.transform.localScale, d = Vector3.Normalize(ray.direction);
+                Vector3 gap = box.transform.position - ray.origin, s = box.transform.localScale;
                 float enter = 0, leave = maxDistance;
                 if (Physics2D.slab(gap.x, d.x, Math.Abs(box.size.x * s.x) / 2, ref enter, ref leave) && Physics2D.slab(gap.y, d.y, Math.Abs(box.size.y * s.y) / 2, ref enter, ref leave)
                     && Physics2D.slab(gap.z, d.z, Math.Abs(box.size.z * s.z) / 2, ref enter, ref leave))
