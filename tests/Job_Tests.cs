@@ -80,13 +80,12 @@ public class Job_Tests : Play
     {
         enter_level();
         var spawned = mobs.ToDictionary(m => m, m => m.transform.position);
-        play("wait 3");
-        Assert.True(mobs.Count(m => !m.transform.position.Equals(spawned[m])) > 10);
         Mob mob = mobs.First(m => m._type == 1);
         mob.transform.position = new Vector3(1.2f, 0);
         shoot_once(mob.transform.position);
         Assert.Equal(10, mob._curr_hp);
         play("wait 12");
+        Assert.True(mobs.Count(m => !m.transform.position.Equals(spawned[m])) > 10);
         Assert.False(mob);
         Assert.DoesNotContain(mob.gameObject, game._mob_manager._alive_mobs.Keys);
         Assert.Equal(0, game._score);

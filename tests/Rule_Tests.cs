@@ -81,11 +81,13 @@ public class Rule_Tests : Play
     }
 
     [Fact]
-    public void walls_keep_wandering_mobs_in_the_field()
+    public void walls_and_other_mobs_block_wandering_mobs()
     {
         enter_level();
         play("wait 20");
         Assert.All(mobs, m => Assert.True(System.Math.Abs(m.transform.position.x) <= 12.5f && System.Math.Abs(m.transform.position.y) <= 9.5f));
+        var gaps = mobs.SelectMany(a => mobs.Where(b => a != b).Select(b => a.transform.position - b.transform.position));
+        Assert.DoesNotContain(gaps, g => System.Math.Abs(g.x) < 1 && System.Math.Abs(g.y) < 1);
     }
 
     [Fact]
