@@ -39,6 +39,9 @@ public class Mob : MonoBehaviour
 
     public int _curr_hp;
     private bool _is_attacked;
+    // Set once the mob is killed or escapes: Destroy waits for the frame's end, so Update and
+    // other triggers of the same frame must not kill it again.
+    private bool _is_dead;
     private BoxCollider2D boxCollider;
     private Vector3 moveDelta;
     private RaycastHit2D hit;
@@ -149,7 +152,7 @@ public class Mob : MonoBehaviour
     
     private void check_if_died()
     {
-        if (_curr_hp <= 0)
+        if (_curr_hp <= 0 && !_is_dead)
         {
             // Picks one bucket by cumulative rates. With rates {0.5, 0.3, 0.2} and chance 0.6, the
             // cumulative range is 0.5..0.8, so item 1 drops. If the rates sum below the roll,
@@ -218,6 +221,7 @@ public class Mob : MonoBehaviour
     
     private void custom_destroy()
     {
+        _is_dead = true;
         Game_Manager _game_manager = FindFirstObjectByType<Game_Manager>();
         // Removed from the list before the end check, so check_if_game_ended sees the updated
         // count.

@@ -18,6 +18,7 @@ public static class Host
     static readonly List<(Component owner, IEnumerator body, float resume_at)> routines = new List<(Component, IEnumerator, float)>();
     static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
     static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+    internal static readonly List<UnityEngine.Object> doomed = new List<UnityEngine.Object>();
 
     /// <summary>
     /// Empties the scene, so that a new one can be built.
@@ -25,6 +26,7 @@ public static class Host
     public static void clear()
     {
         objects.Clear();
+        doomed.Clear();
         routines.Clear();
         touching.Clear();
         Time.time = 0;
@@ -67,11 +69,24 @@ public static class Host
     }
 
     /// <summary>
-    /// One frame of one fixed step: Start, FixedUpdate, the physics, Update, then the coroutines that are due.
+    /// The end of a frame: what Destroy queued is destroyed.
+    /// </summary>
+    static void destroy_doomed()
+    {
+        foreach (UnityEngine.Object o in doomed)
+        {
+            o.destroyed = true;
+            if (o is GameObject obj) obj.components.ForEach(c => c.destroyed = true);
+        }
+        doomed.Clear();
+        objects.RemoveAll(o => o.destroyed);
+    }
+
+    /// <summary>
+    /// One frame of one fixed step: Start, FixedUpdate, the physics, Update, the coroutines that are due, then the frame's end.
     /// </summary>
     public static void step()
     {
-        objects.RemoveAll(o => o.destroyed);
         Time.deltaTime = step_seconds;
         wake();
         foreach (Component c in live<Component>().ToList())
@@ -89,6 +104,7 @@ public static class Host
             routines.Remove(routine);
             if (alive(routine.owner)) start_coroutine(routine.owner, routine.body);
         }
+        destroy_doomed();
         Time.time += step_seconds;
     }
 
@@ -157,6 +173,7 @@ public static class Host
                 look();
                 break;
         }
+        destroy_doomed();
     }
 
     /// <summary>

@@ -57,11 +57,10 @@ namespace UnityEngine
             return clone;
         }
 
-        public static void Destroy(Object o)
-        {
-            o.destroyed = true;
-            if (o is GameObject obj) obj.components.ForEach(c => c.destroyed = true);
-        }
+        /// <summary>
+        /// Queues the object: as in the engine, it is destroyed at the end of the frame, and gets its messages until then.
+        /// </summary>
+        public static void Destroy(Object o) => Host.doomed.Add(o);
 
         public static T FindFirstObjectByType<T>() where T : Object => Host.live<T>().FirstOrDefault();
     }
