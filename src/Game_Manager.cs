@@ -244,6 +244,9 @@ public class Game_Manager : MonoBehaviour
             int _a_atk_adder = default; float _a_atk_multiplier = 1; float _a_attack_speed_adder = 0; float _a_attack_speed_multiplier = 1; float _a_move_speed_adder = 0; float _a_move_speed_multiplier = 1; float _a_score_adder = 0; float _a_score_multiplier = 1; int _b_atk_adder = default; float _b_atk_multiplier = 1; float _b_attack_speed_adder = 0; float _b_attack_speed_multiplier = 1; float _b_move_speed_atk_adder = 0; float _b_move_speed_atk_multiplier = 1; float _b_score_adder = 0; float _b_score_multiplier = 1;
             int _c_atk_adder = default; float _c_atk_multiplier = 1; float _c_attack_speed_adder = 0; float _c_attack_speed_multiplier = 1; float _c_move_speed_atk_adder = 0; float _c_move_speed_atk_multiplier = 1; float _c_score_adder = 0; float _c_score_multiplier = 1;
             {
+                // The buffs work on a copy of the kill totals, so the banked totals never take
+                // the kill bonuses in and they do not compound level after level.
+                List<int> _total_kills = new List<int>(this._total_kills);
                 float _kill_bonus = 0; float _kill_multiplier = 1; float _bul_kill_bonus = 0; float _bul_kill_multiplier = 1; float _a_kill_bonus = 0; float _a_kill_multiplier = 1; float _b_kill_bonus = 0; float _b_kill_multiplier = 1; float _c_kill_bonus = 0; float _c_kill_multiplier = 1;
                 {
                     // Adding Equipment's KILL Stats
@@ -375,9 +378,10 @@ public class Game_Manager : MonoBehaviour
                 _player_move_speed = (_player_move_speed + temp_move_speed_buff_adder) * temp_move_speed_atk_buff_multiplier;
 
                 Debug.Log("calculating scores: " + _total_score + "\n" + _score_adder + "\n" + _bul_score_adder + "\n" + _a_score_adder + "\n" + _a_score_multiplier + "\n" + _b_score_adder + "\n" + _b_score_multiplier + "\n" + _c_score_adder + "\n" + _c_score_multiplier + "\n" + _score_multiplier + "\n" + _bul_score_multiplier + "\n" + _max_bullets_count);
-                // Uses this level's _kills, not the totals. The result is written into
-                // _total_score, so score buffs are banked before the level is played.
-                _total_score = Mathf.RoundToInt((_total_score + _score_adder + _bul_score_adder / 100f + _a_score_adder * _kills[0] * Mathf.Pow(_a_score_multiplier, _kills[0]) + _b_score_adder * _kills[1] * Mathf.Pow(_b_score_multiplier, _kills[1]) + _c_score_adder * _kills[2] * Mathf.Pow(_c_score_multiplier, _kills[2])) * _score_multiplier * Mathf.Pow(_bul_score_multiplier, _max_bullets_count / 100f));
+                // Uses this level's _kills, not the totals. The bonus is added to _total_score, so
+                // score buffs are banked before the level is played; multipliers scale the bonus
+                // alone, not what is already banked.
+                _total_score += Mathf.RoundToInt((_score_adder + _bul_score_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_score_adder * _kills[0] * Mathf.Pow(_a_score_multiplier, _kills[0]) + _b_score_adder * _kills[1] * Mathf.Pow(_b_score_multiplier, _kills[1]) + _c_score_adder * _kills[2] * Mathf.Pow(_c_score_multiplier, _kills[2])) * _score_multiplier * Mathf.Pow(_bul_score_multiplier, _max_bullets_count / 100f));
             }
         }
     }

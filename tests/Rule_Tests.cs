@@ -113,14 +113,18 @@ public class Rule_Tests : Play
     }
 
     [Fact]
-    public void kill_and_score_bonuses_build_on_the_banked_totals()
+    public void kill_and_score_bonuses_build_on_the_banked_totals_without_compounding()
     {
         enter_level();
         equip("Hunter_Trophy", "Lucky_Coin");
+        game._player_equipment[1].GetComponent<Item>().score_multiplier = 2;
         clear_level();
         click<Backpack_Start_Btn>();
-        Assert.Equal(new[] { 13, 6, 3 }, game._total_kills);
         Assert.Equal(5 + 0.1f * 13, game._player_atk_speed, 3);
-        Assert.Equal(1280 + 100, game._total_score);
+        Assert.Equal(1280 + 200, game._total_score);
+        scenes.switch_scene_to_Level(1);
+        Assert.Equal(new[] { 12, 5, 2 }, game._total_kills);
+        Assert.Equal(5 + 0.1f * 13, game._player_atk_speed, 3);
+        Assert.Equal(1280 + 400, game._total_score);
     }
 }
