@@ -95,13 +95,13 @@ public class Game_Manager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Called each fixed step, so game_ends can be reached again on the step after a scene switch
-    /// if the mob and bullet counts still meet the condition.
+    /// Called each fixed step and whenever a mob or bullet is gone. Mobs left over from a level
+    /// still move on the screens after it, so only the Level scene can end.
     /// </summary>
     public void check_if_game_ended()
     {
         // Game Ends If 1. Clear all mobs. 2. No bullets in the air, no bullets left.
-        if (_mob_manager._alive_mobs.Count <= 0 || (_alive_bullets.Count == 0 && _bullets_count <= 0)) {
+        if (_scene_manager._curr_scene_name == "Level" && (_mob_manager._alive_mobs.Count <= 0 || (_alive_bullets.Count == 0 && _bullets_count <= 0))) {
             game_ends();
         }
     }

@@ -22,6 +22,29 @@ public class Rule_Tests : Play
     }
 
     [Fact]
+    public void a_mob_that_escapes_after_the_level_is_won_does_not_end_it_again()
+    {
+        enter_level();
+        mobs[0].transform.position = player.position;
+        mobs[0]._curr_hp = 0;
+        play("wait 0.1");
+        Mob fleeing = mobs.First(m => m._type == 1);
+        fleeing.transform.position = new Vector3(3, 0);
+        (game._total_score, game._bullets_count) = (500, 1);
+        shoot_once(fleeing.transform.position);
+        Assert.Equal("Backpack_Equipment", scenes._curr_scene_name);
+        // The other mobs close round the fleeing one until a run step of its own is blocked.
+        Vector3[] around = { new(-1.2f, -1.2f), new(0, -1.2f), new(1.2f, -1.2f), new(-1.2f, 0), new(1.2f, 0), new(-1.2f, 1.2f), new(0, 1.2f), new(1.2f, 1.2f) };
+        for (int k = 0; k < 30 && fleeing; k++)
+        {
+            foreach ((Mob mob, Vector3 offset) in mobs.Where(m => m != fleeing).Zip(around)) mob.transform.position = fleeing.transform.position + offset;
+            play("wait 0.1");
+        }
+        Assert.False(fleeing);
+        Assert.Equal((0, 540, "Backpack_Equipment"), (scenes._last_level_conquered, game._total_score, scenes._curr_scene_name));
+    }
+
+    [Fact]
     public void the_target_is_cumulative_so_clearing_a_level_below_it_loses()
     {
         scenes.switch_scene_to_Level(2);
