@@ -15,7 +15,7 @@ public class Game_Manager : MonoBehaviour
     [Header("Initial Stats")]
     public const float INITIAL_PLAYER_MOVE_SPEED = 2.5f;
     public const int INITIAL_PLAYER_ATK = 10;
-    public const float INITIAL_PLAYER_ATK_SPEEK = 5f;
+    public const float INITIAL_PLAYER_ATK_SPEED = 5f;
     public const float INITIAL_BULLET_MOVE_SPEED = 8f;
     public const bool INITIAL_BULLET_PEN = false;
     public const int INITIAL_MAX_BULLETS_COUNT = 100;
@@ -63,7 +63,7 @@ public class Game_Manager : MonoBehaviour
     {
         _player_move_speed = INITIAL_PLAYER_MOVE_SPEED;
         _player_atk = INITIAL_PLAYER_ATK;
-        _player_atk_speed = INITIAL_PLAYER_ATK_SPEEK;
+        _player_atk_speed = INITIAL_PLAYER_ATK_SPEED;
         _bullet_move_speed = INITIAL_BULLET_MOVE_SPEED;
         _max_bullets_count = INITIAL_MAX_BULLETS_COUNT;
         _bullets_count = INITIAL_MAX_BULLETS_COUNT;
@@ -221,7 +221,7 @@ public class Game_Manager : MonoBehaviour
     {
         // Reset Base Stats
         _player_atk = INITIAL_PLAYER_ATK;
-        _player_atk_speed = INITIAL_PLAYER_ATK_SPEEK;
+        _player_atk_speed = INITIAL_PLAYER_ATK_SPEED;
         _player_move_speed = INITIAL_PLAYER_MOVE_SPEED;
 
         _bullet_pen = INITIAL_BULLET_PEN;
@@ -240,9 +240,9 @@ public class Game_Manager : MonoBehaviour
     public void calculate_buffed_total_stats()
     {
         {
-            int _atk_adder = default; float _atk_multiplier = 1; float _attack_speed_adder = 0; float _attack_speed_multiplier = 1; float _move_speed_adder = 0; float _move_speed_multiplier = 1; float _score_adder = 0; float _score_multiplier = 1; int _bul_atk_adder = default; float _bul_atk_multiplier = 1; float _bul_attack_speed_adder = 0; float _bul_attack_speed_multiplier = 1; float _bul_move_speed_atk_adder = 0; float _bul_move_speed_atk_multiplier = 1; float _bul_score_adder = 0; float _bul_score_multiplier = 1;
-            int _a_atk_adder = default; float _a_atk_multiplier = 1; float _a_attack_speed_adder = 0; float _a_attack_speed_multiplier = 1; float _a_move_speed_adder = 0; float _a_move_speed_multiplier = 1; float _a_score_adder = 0; float _a_score_multiplier = 1; int _b_atk_adder = default; float _b_atk_multiplier = 1; float _b_attack_speed_adder = 0; float _b_attack_speed_multiplier = 1; float _b_move_speed_atk_adder = 0; float _b_move_speed_atk_multiplier = 1; float _b_score_adder = 0; float _b_score_multiplier = 1;
-            int _c_atk_adder = default; float _c_atk_multiplier = 1; float _c_attack_speed_adder = 0; float _c_attack_speed_multiplier = 1; float _c_move_speed_atk_adder = 0; float _c_move_speed_atk_multiplier = 1; float _c_score_adder = 0; float _c_score_multiplier = 1;
+            int _atk_adder = default; float _atk_multiplier = 1; float _attack_speed_adder = 0; float _attack_speed_multiplier = 1; float _move_speed_adder = 0; float _move_speed_multiplier = 1; float _score_adder = 0; float _score_multiplier = 1; int _bul_atk_adder = default; float _bul_atk_multiplier = 1; float _bul_attack_speed_adder = 0; float _bul_attack_speed_multiplier = 1; float _bul_move_speed_adder = 0; float _bul_move_speed_multiplier = 1; float _bul_score_adder = 0; float _bul_score_multiplier = 1;
+            int _a_atk_adder = default; float _a_atk_multiplier = 1; float _a_attack_speed_adder = 0; float _a_attack_speed_multiplier = 1; float _a_move_speed_adder = 0; float _a_move_speed_multiplier = 1; float _a_score_adder = 0; float _a_score_multiplier = 1; int _b_atk_adder = default; float _b_atk_multiplier = 1; float _b_attack_speed_adder = 0; float _b_attack_speed_multiplier = 1; float _b_move_speed_adder = 0; float _b_move_speed_multiplier = 1; float _b_score_adder = 0; float _b_score_multiplier = 1;
+            int _c_atk_adder = default; float _c_atk_multiplier = 1; float _c_attack_speed_adder = 0; float _c_attack_speed_multiplier = 1; float _c_move_speed_adder = 0; float _c_move_speed_multiplier = 1; float _c_score_adder = 0; float _c_score_multiplier = 1;
             {
                 // The buffs work on a copy of the kill totals, so the banked totals never take
                 // the kill bonuses in and they do not compound level after level.
@@ -333,8 +333,8 @@ public class Game_Manager : MonoBehaviour
                         _bul_atk_multiplier *= item.bul_atk_bonus_multiplier;
                         _bul_attack_speed_adder += item.bul_atk_speed_bonus;
                         _bul_attack_speed_multiplier *= item.bul_atk_speed_bonus_multiplier;
-                        _bul_move_speed_atk_adder += item.bul_move_speed_bonus;
-                        _bul_move_speed_atk_multiplier *= item.bul_move_speed_bonus_multiplier;
+                        _bul_move_speed_adder += item.bul_move_speed_bonus;
+                        _bul_move_speed_multiplier *= item.bul_move_speed_bonus_multiplier;
                         _bul_score_adder += item.bul_score_bonus;
                         _bul_score_multiplier *= item.bul_score_multiplier;
                         _a_atk_adder += item.a_atk_bonus;
@@ -349,16 +349,16 @@ public class Game_Manager : MonoBehaviour
                         _b_atk_multiplier *= item.b_atk_bonus_multiplier;
                         _b_attack_speed_adder += item.b_atk_speed_bonus;
                         _b_attack_speed_multiplier *= item.b_atk_speed_bonus_multiplier;
-                        _b_move_speed_atk_adder += item.b_move_speed_bonus;
-                        _b_move_speed_atk_multiplier *= item.b_move_speed_bonus_multiplier;
+                        _b_move_speed_adder += item.b_move_speed_bonus;
+                        _b_move_speed_multiplier *= item.b_move_speed_bonus_multiplier;
                         _b_score_adder += item.b_score_bonus;
                         _b_score_multiplier *= item.b_score_multiplier;
                         _c_atk_adder += item.c_atk_bonus;
                         _c_atk_multiplier *= item.c_atk_bonus_multiplier;
                         _c_attack_speed_adder += item.c_atk_speed_bonus;
                         _c_attack_speed_multiplier *= item.c_atk_speed_bonus_multiplier;
-                        _c_move_speed_atk_adder += item.c_move_speed_bonus;
-                        _c_move_speed_atk_multiplier *= item.c_move_speed_bonus_multiplier;
+                        _c_move_speed_adder += item.c_move_speed_bonus;
+                        _c_move_speed_multiplier *= item.c_move_speed_bonus_multiplier;
                         _c_score_adder += item.c_score_bonus;
                         _c_score_multiplier *= item.c_score_multiplier;
                     }
@@ -369,13 +369,13 @@ public class Game_Manager : MonoBehaviour
                 float temp_atk_buff_multiplier = _atk_multiplier * Mathf.Pow(_bul_atk_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)) * Mathf.Pow(_a_atk_multiplier, _total_kills[0]) * Mathf.Pow(_b_atk_multiplier, _total_kills[1]) * Mathf.Pow(_c_atk_multiplier, _total_kills[2]);
                 float temp_attack_speed_buff_adder = _attack_speed_adder + _bul_attack_speed_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_attack_speed_adder * (float)_total_kills[0] + _b_attack_speed_adder * _total_kills[1] + _c_attack_speed_adder * _total_kills[2];
                 float temp_attack_speed_buff_multiplier = _attack_speed_multiplier * Mathf.Pow(_bul_attack_speed_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)) * Mathf.Pow(_a_attack_speed_multiplier, (float)_total_kills[0]) * Mathf.Pow(_b_attack_speed_multiplier, (float)_total_kills[1]) * Mathf.Pow(_c_attack_speed_multiplier, (float)_total_kills[2]);
-                float temp_move_speed_buff_adder = _move_speed_adder + _bul_move_speed_atk_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_move_speed_adder * (float)_total_kills[0] + _b_move_speed_atk_adder * _total_kills[1] + _c_move_speed_atk_adder * _total_kills[2];
-                float temp_move_speed_atk_buff_multiplier = _move_speed_multiplier * Mathf.Pow(_bul_move_speed_atk_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)) * Mathf.Pow(_a_move_speed_multiplier, _total_kills[0]) * Mathf.Pow(_b_move_speed_atk_multiplier, _total_kills[1]) * Mathf.Pow(_c_move_speed_atk_multiplier, _total_kills[2]);
+                float temp_move_speed_buff_adder = _move_speed_adder + _bul_move_speed_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_move_speed_adder * (float)_total_kills[0] + _b_move_speed_adder * _total_kills[1] + _c_move_speed_adder * _total_kills[2];
+                float temp_move_speed_buff_multiplier = _move_speed_multiplier * Mathf.Pow(_bul_move_speed_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)) * Mathf.Pow(_a_move_speed_multiplier, _total_kills[0]) * Mathf.Pow(_b_move_speed_multiplier, _total_kills[1]) * Mathf.Pow(_c_move_speed_multiplier, _total_kills[2]);
 
                 // Player Total Stat Calculation (should after buff)
                 _player_atk = Mathf.RoundToInt((_player_atk + temp_atk_buff_adder) * temp_atk_buff_multiplier);
                 _player_atk_speed = (_player_atk_speed + temp_attack_speed_buff_adder) * temp_attack_speed_buff_multiplier;
-                _player_move_speed = (_player_move_speed + temp_move_speed_buff_adder) * temp_move_speed_atk_buff_multiplier;
+                _player_move_speed = (_player_move_speed + temp_move_speed_buff_adder) * temp_move_speed_buff_multiplier;
 
                 Debug.Log("calculating scores: " + _total_score + "\n" + _score_adder + "\n" + _bul_score_adder + "\n" + _a_score_adder + "\n" + _a_score_multiplier + "\n" + _b_score_adder + "\n" + _b_score_multiplier + "\n" + _c_score_adder + "\n" + _c_score_multiplier + "\n" + _score_multiplier + "\n" + _bul_score_multiplier + "\n" + _max_bullets_count);
                 // Uses this level's _kills, not the totals. The bonus is added to _total_score, so

@@ -53,6 +53,6 @@ public class Level_Mob_Distribution
 
 
     // Belows are just a list for iteration
-    public static Level_Mob_Distribution[] Level_Distribitions = new Level_Mob_Distribution[6]{ Level_0_Distribution, Level_1_Distribution, Level_2_Distribution, Level_3_Distribution, Level_4_Distribution, Level_Boss_1_Distribution };
+    public static Level_Mob_Distribution[] Level_Distributions = new Level_Mob_Distribution[6]{ Level_0_Distribution, Level_1_Distribution, Level_2_Distribution, Level_3_Distribution, Level_4_Distribution, Level_Boss_1_Distribution };
 
 }

@@ -36,9 +36,9 @@ public class Mob_Manager : MonoBehaviour
     /// </summary>
     public void spawn_regular_mobs(ref Dictionary<Transform, bool> used_spawn_points)
     {
-        GameObject regular_a_mob = random_get_mod_of_type(regular_a_mobs, regular_a_mob_rates);
-        GameObject regular_b_mob = random_get_mod_of_type(regular_b_mobs, regular_b_mob_rates);
-        GameObject regular_c_mob = random_get_mod_of_type(regular_c_mobs, regular_c_mob_rates);
+        GameObject regular_a_mob = random_get_mob_of_type(regular_a_mobs, regular_a_mob_rates);
+        GameObject regular_b_mob = random_get_mob_of_type(regular_b_mobs, regular_b_mob_rates);
+        GameObject regular_c_mob = random_get_mob_of_type(regular_c_mobs, regular_c_mob_rates);
         GameObject[] mobs = new GameObject[]{regular_a_mob, regular_b_mob, regular_c_mob};
 
         for (int i = 0; i < regular_mob_amounts.Count(); i++) {
@@ -51,8 +51,8 @@ public class Mob_Manager : MonoBehaviour
                 if (used_spawn_points.ContainsKey(point)) continue;
                 used_spawn_points.Add(point, true);
 
-                GameObject mod = Instantiate(mobs[i], point.transform.position, Quaternion.identity);
-                _alive_mobs.Add(mod, true);
+                GameObject mob = Instantiate(mobs[i], point.transform.position, Quaternion.identity);
+                _alive_mobs.Add(mob, true);
 
                 j++;
             }
@@ -63,7 +63,7 @@ public class Mob_Manager : MonoBehaviour
     {
         // Bosses are spawned after regular mobs and take points those mobs left free.
         for (int i = 0; i < boss_mob_amount; i++) {
-            GameObject boss_mob = random_get_mod_of_type(boss_mobs, boss_mob_rates);
+            GameObject boss_mob = random_get_mob_of_type(boss_mobs, boss_mob_rates);
 
             int spawn_index;
             Transform point;
@@ -73,15 +73,15 @@ public class Mob_Manager : MonoBehaviour
             } while (used_spawn_points.ContainsKey(point));
             
             used_spawn_points.Add(point, true);
-            GameObject mod = Instantiate(boss_mob, point.transform.position, Quaternion.identity);
-            _alive_mobs.Add(mod, true);
+            GameObject mob = Instantiate(boss_mob, point.transform.position, Quaternion.identity);
+            _alive_mobs.Add(mob, true);
         }
     }
     /// <summary>
     /// Weighted pick: rates { 0.5, 0.5 } map rand 0.3 to index 0 and 0.7 to index 1. Returns null
     /// if the rates sum to less than rand.
     /// </summary>
-    GameObject random_get_mod_of_type(GameObject[] mobs, float[] rates)
+    GameObject random_get_mob_of_type(GameObject[] mobs, float[] rates)
     {
         float rand = UnityEngine.Random.Range(0, 1.0f);
         float lower = 0.0f, upper = 0;

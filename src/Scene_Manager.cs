@@ -32,7 +32,7 @@ public class Scene_Manager : MonoBehaviour
         // The next level is always the one after the last level conquered; past the last level the
         // run is won.
         _level_to_go = _last_level_conquered + 1;
-        if (_level_to_go >= Level_Mob_Distribution.Level_Distribitions.Count()) {
+        if (_level_to_go >= Level_Mob_Distribution.Level_Distributions.Count()) {
             switch_scene_to_End_Win();
             return;
         }
@@ -48,7 +48,7 @@ public class Scene_Manager : MonoBehaviour
         deactivate_all_scene();
         // Distribution must load before reset_game and spawn_mobs, since both read the level's
         // values.
-        game_manager._mob_manager.load_Distribution(Level_Mob_Distribution.Level_Distribitions[level]);
+        game_manager._mob_manager.load_Distribution(Level_Mob_Distribution.Level_Distributions[level]);
         scene_comp[2].SetActive(true);
         // reset_game clears old mobs, so spawning must come after it.
         game_manager.reset_game();
@@ -61,7 +61,7 @@ public class Scene_Manager : MonoBehaviour
     {
         _level_to_go = _last_level_conquered + 1;
         // An out-of-range level goes to Map, which turns an index past the last level into a win.
-        if (_level_to_go < 0 || _level_to_go >= Level_Mob_Distribution.Level_Distribitions.Count()) {
+        if (_level_to_go < 0 || _level_to_go >= Level_Mob_Distribution.Level_Distributions.Count()) {
             switch_scene_to_Map();
             return;
         }
@@ -79,7 +79,7 @@ public class Scene_Manager : MonoBehaviour
     {
         // With no equipment and an empty backpack, the player goes straight into the level.
         if (game_manager._player_equipment.Count == 0 && game_manager._player_backpack.Count == 0) {
-            if (level < 0 || level >= Level_Mob_Distribution.Level_Distribitions.Count()) {
+            if (level < 0 || level >= Level_Mob_Distribution.Level_Distributions.Count()) {
                 switch_scene_to_Map();
                 return;
             }
