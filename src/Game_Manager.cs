@@ -130,9 +130,9 @@ public class Game_Manager : MonoBehaviour
     /// </summary>
     void clear_obj_dict(Dictionary<GameObject, bool> dict)
     {
-        List<GameObject> temp = dict.Keys.ToList();
-        for (int i = 0; i < temp.Count; i++) {
-            Destroy(temp[i]);
+        List<GameObject> keys = dict.Keys.ToList();
+        for (int i = 0; i < keys.Count; i++) {
+            Destroy(keys[i]);
         }
     }
 
@@ -240,9 +240,9 @@ public class Game_Manager : MonoBehaviour
     public void calculate_buffed_total_stats()
     {
         {
-            int _atk_adder = default; float _atk_multiplier = 1; float _attack_speed_adder = 0; float _attack_speed_multiplier = 1; float _move_speed_adder = 0; float _move_speed_multiplier = 1; float _score_adder = 0; float _score_multiplier = 1; int _bul_atk_adder = default; float _bul_atk_multiplier = 1; float _bul_attack_speed_adder = 0; float _bul_attack_speed_multiplier = 1; float _bul_move_speed_adder = 0; float _bul_move_speed_multiplier = 1; float _bul_score_adder = 0; float _bul_score_multiplier = 1;
-            int _a_atk_adder = default; float _a_atk_multiplier = 1; float _a_attack_speed_adder = 0; float _a_attack_speed_multiplier = 1; float _a_move_speed_adder = 0; float _a_move_speed_multiplier = 1; float _a_score_adder = 0; float _a_score_multiplier = 1; int _b_atk_adder = default; float _b_atk_multiplier = 1; float _b_attack_speed_adder = 0; float _b_attack_speed_multiplier = 1; float _b_move_speed_adder = 0; float _b_move_speed_multiplier = 1; float _b_score_adder = 0; float _b_score_multiplier = 1;
-            int _c_atk_adder = default; float _c_atk_multiplier = 1; float _c_attack_speed_adder = 0; float _c_attack_speed_multiplier = 1; float _c_move_speed_adder = 0; float _c_move_speed_multiplier = 1; float _c_score_adder = 0; float _c_score_multiplier = 1;
+            int _atk_adder = 0; float _atk_multiplier = 1; float _attack_speed_adder = 0; float _attack_speed_multiplier = 1; float _move_speed_adder = 0; float _move_speed_multiplier = 1; float _score_adder = 0; float _score_multiplier = 1; int _bul_atk_adder = 0; float _bul_atk_multiplier = 1; float _bul_attack_speed_adder = 0; float _bul_attack_speed_multiplier = 1; float _bul_move_speed_adder = 0; float _bul_move_speed_multiplier = 1; float _bul_score_adder = 0; float _bul_score_multiplier = 1;
+            int _a_atk_adder = 0; float _a_atk_multiplier = 1; float _a_attack_speed_adder = 0; float _a_attack_speed_multiplier = 1; float _a_move_speed_adder = 0; float _a_move_speed_multiplier = 1; float _a_score_adder = 0; float _a_score_multiplier = 1; int _b_atk_adder = 0; float _b_atk_multiplier = 1; float _b_attack_speed_adder = 0; float _b_attack_speed_multiplier = 1; float _b_move_speed_adder = 0; float _b_move_speed_multiplier = 1; float _b_score_adder = 0; float _b_score_multiplier = 1;
+            int _c_atk_adder = 0; float _c_atk_multiplier = 1; float _c_attack_speed_adder = 0; float _c_attack_speed_multiplier = 1; float _c_move_speed_adder = 0; float _c_move_speed_multiplier = 1; float _c_score_adder = 0; float _c_score_multiplier = 1;
             {
                 // The buffs work on a copy of the kill totals, so the banked totals never take
                 // the kill bonuses in and they do not compound level after level.
@@ -309,7 +309,7 @@ public class Game_Manager : MonoBehaviour
                     // The bonus is divided by 100 with integer division, so a value under 100 adds
                     // nothing. The exponent is the cap as a multiple of 100, so 240 bullets raise
                     // the multiplier to the power 2.4.
-                    _max_bullets_count = Mathf.RoundToInt((_max_bullets_count + _bul_bullet_count_bonus / INITIAL_MAX_BULLETS_COUNT) * Mathf.Pow(_bul_bullet_count_bonus_multiplier, ((float)_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)));
+                    _max_bullets_count = Mathf.RoundToInt((_max_bullets_count + _bul_bullet_count_bonus / INITIAL_MAX_BULLETS_COUNT) * Mathf.Pow(_bul_bullet_count_bonus_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)));
                 }
 
                 {
@@ -367,9 +367,9 @@ public class Game_Manager : MonoBehaviour
                 // Buff Calculation
                 int temp_atk_buff_adder = Mathf.RoundToInt(_atk_adder + _bul_atk_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_atk_adder * _total_kills[0] + _b_atk_adder * _total_kills[1] + _c_atk_adder * _total_kills[2]);
                 float temp_atk_buff_multiplier = _atk_multiplier * Mathf.Pow(_bul_atk_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)) * Mathf.Pow(_a_atk_multiplier, _total_kills[0]) * Mathf.Pow(_b_atk_multiplier, _total_kills[1]) * Mathf.Pow(_c_atk_multiplier, _total_kills[2]);
-                float temp_attack_speed_buff_adder = _attack_speed_adder + _bul_attack_speed_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_attack_speed_adder * (float)_total_kills[0] + _b_attack_speed_adder * _total_kills[1] + _c_attack_speed_adder * _total_kills[2];
-                float temp_attack_speed_buff_multiplier = _attack_speed_multiplier * Mathf.Pow(_bul_attack_speed_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)) * Mathf.Pow(_a_attack_speed_multiplier, (float)_total_kills[0]) * Mathf.Pow(_b_attack_speed_multiplier, (float)_total_kills[1]) * Mathf.Pow(_c_attack_speed_multiplier, (float)_total_kills[2]);
-                float temp_move_speed_buff_adder = _move_speed_adder + _bul_move_speed_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_move_speed_adder * (float)_total_kills[0] + _b_move_speed_adder * _total_kills[1] + _c_move_speed_adder * _total_kills[2];
+                float temp_attack_speed_buff_adder = _attack_speed_adder + _bul_attack_speed_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_attack_speed_adder * _total_kills[0] + _b_attack_speed_adder * _total_kills[1] + _c_attack_speed_adder * _total_kills[2];
+                float temp_attack_speed_buff_multiplier = _attack_speed_multiplier * Mathf.Pow(_bul_attack_speed_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)) * Mathf.Pow(_a_attack_speed_multiplier, _total_kills[0]) * Mathf.Pow(_b_attack_speed_multiplier, _total_kills[1]) * Mathf.Pow(_c_attack_speed_multiplier, _total_kills[2]);
+                float temp_move_speed_buff_adder = _move_speed_adder + _bul_move_speed_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_move_speed_adder * _total_kills[0] + _b_move_speed_adder * _total_kills[1] + _c_move_speed_adder * _total_kills[2];
                 float temp_move_speed_buff_multiplier = _move_speed_multiplier * Mathf.Pow(_bul_move_speed_multiplier, (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT)) * Mathf.Pow(_a_move_speed_multiplier, _total_kills[0]) * Mathf.Pow(_b_move_speed_multiplier, _total_kills[1]) * Mathf.Pow(_c_move_speed_multiplier, _total_kills[2]);
 
                 // Player Total Stat Calculation (should after buff)
@@ -381,7 +381,7 @@ public class Game_Manager : MonoBehaviour
                 // Uses this level's _kills, not the totals. The bonus is added to _total_score, so
                 // score buffs are banked before the level is played; multipliers scale the bonus
                 // alone, not what is already banked.
-                _total_score += Mathf.RoundToInt((_score_adder + _bul_score_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_score_adder * _kills[0] * Mathf.Pow(_a_score_multiplier, _kills[0]) + _b_score_adder * _kills[1] * Mathf.Pow(_b_score_multiplier, _kills[1]) + _c_score_adder * _kills[2] * Mathf.Pow(_c_score_multiplier, _kills[2])) * _score_multiplier * Mathf.Pow(_bul_score_multiplier, _max_bullets_count / 100f));
+                _total_score += Mathf.RoundToInt((_score_adder + _bul_score_adder * (_max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT) + _a_score_adder * _kills[0] * Mathf.Pow(_a_score_multiplier, _kills[0]) + _b_score_adder * _kills[1] * Mathf.Pow(_b_score_multiplier, _kills[1]) + _c_score_adder * _kills[2] * Mathf.Pow(_c_score_multiplier, _kills[2])) * _score_multiplier * Mathf.Pow(_bul_score_multiplier, _max_bullets_count / (float)INITIAL_MAX_BULLETS_COUNT));
             }
         }
     }

@@ -65,13 +65,13 @@ public class Player_Animation_Shoot : MonoBehaviour
         relative_player_pos.z = 0f;
 
         // Zero if the mouse is on the player, which leaves a motionless bullet.
-        Vector3 direction = (Vector3.Normalize(relative_mouse_pos - relative_player_pos));
+        Vector3 direction = Vector3.Normalize(relative_mouse_pos - relative_player_pos);
         // The bullet prefab is assumed to face +x.
         Quaternion bullet_rotation = Quaternion.FromToRotation(new Vector3(1, 0, 0), direction);
 
         GameObject bullet_object = Instantiate(_bullet_prefab, player_pos, bullet_rotation);
         FindFirstObjectByType<Audio_Manager>().play_audio_player_shoot();
-        bullet_object.GetComponent<Rigidbody2D>().velocity = (Vector2)(_bullet_speed * direction);
+        bullet_object.GetComponent<Rigidbody2D>().velocity = _bullet_speed * direction;
 
         game_manager._bullets_count -= 1;
         game_manager._alive_bullets.Add(bullet_object);

@@ -68,13 +68,13 @@ public class Player_Shoot : MonoBehaviour
 
         // If the mouse is exactly on the player, the direction is zero and the bullet gets no
         // velocity.
-        Vector3 direction = (Vector3.Normalize(relative_mouse_pos - relative_player_pos));
+        Vector3 direction = Vector3.Normalize(relative_mouse_pos - relative_player_pos);
         // The bullet prefab is assumed to point along +x.
         Quaternion bullet_rotation = Quaternion.FromToRotation(new Vector3(1, 0, 0), direction);
 
         GameObject bullet_object = Instantiate(_bullet_prefab, player_pos, bullet_rotation);
         FindFirstObjectByType<Audio_Manager>().play_audio_player_shoot();
-        bullet_object.GetComponent<Rigidbody2D>().velocity = (Vector2)(_bullet_speed * direction);
+        bullet_object.GetComponent<Rigidbody2D>().velocity = _bullet_speed * direction;
 
         game_manager._bullets_count -= 1;
         // Tracked so hits and game logic can remove it later.

@@ -15,7 +15,7 @@ public class Rotate_Object : MonoBehaviour
         {
             // Object i spins (i+1) times faster than the base, and the direction alternates: index
             // 0 gets +1, index 1 gets -2, index 2 gets +3.
-            _rotating_objects[i].transform.Rotate((i + 1) * Mathf.Pow(-1, (float)i) * Time.deltaTime * speed, (i + 1) * Mathf.Pow(-1, (float)i) * Time.deltaTime * speed, 0f);
+            _rotating_objects[i].transform.Rotate((i + 1) * Mathf.Pow(-1, i) * Time.deltaTime * speed, (i + 1) * Mathf.Pow(-1, i) * Time.deltaTime * speed, 0f);
         }
     }
 }
